@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Slides the object by AnimateDistance over AnimateTime seconds, starting from where it sat at
-/// Awake. It raises DidAnimateOffScreen once, on arrival.
+/// Awake. It raises DidAnimateOffScreen once, on arrival, and does not start again until Reset.
 /// </summary>
 public class AnimateOffScreen : MonoBehaviour {
 
@@ -14,6 +14,7 @@ public class AnimateOffScreen : MonoBehaviour {
 	private Vector3 startPos;
 	private Vector3 endPos;
 	private bool isAnimating = false;
+	private bool didArrive = false;
 	private float startTime = 0;
 	private float time = 0;
 
@@ -34,6 +35,7 @@ public class AnimateOffScreen : MonoBehaviour {
 			// the callback fires.
 			if (newPosition == endPos) {
 				this.isAnimating = false;
+				this.didArrive = true;
 				if (DidAnimateOffScreen != null) {
 					DidAnimateOffScreen();
 				}
@@ -43,6 +45,9 @@ public class AnimateOffScreen : MonoBehaviour {
 
 	public void Animate () {
         Debug.Log("Animate");
+		if (this.didArrive) {
+			return;
+		}
 		this.isAnimating = true;
 		this.startTime = Time.time;	
 	}
@@ -51,6 +56,7 @@ public class AnimateOffScreen : MonoBehaviour {
     {
         Debug.Log("Reset");
         this.isAnimating = false;
+        this.didArrive = false;
         this.gameObject.transform.position = this.startPos;
     }
 }

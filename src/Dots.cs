@@ -161,8 +161,8 @@ public class Dots : MonoBehaviour {
             this.mediPlayer.gameObject.SetActive(true);
             mediPlayer.Play();
             mediPlayer.gameObject.GetComponent<MeshRenderer>().enabled = true;
-            // The slide-off starts after 2 s even if the video is still playing. The IsAnimating
-            // checks stop the video end from starting it twice.
+            // The slide-off starts after 2 s even if the video is still playing, or at the video's
+            // end if that comes first. It runs once; the later of the two starts nothing.
             StartCoroutine(AnimateOffScreenAfterDelay(2f));
         }
     }

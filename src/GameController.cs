@@ -196,9 +196,16 @@ public class GameController : MonoBehaviour
         if (File.Exists(Application.persistentDataPath + SAVE_FILE_NAME)) {
             file = File.Open(Application.persistentDataPath + SAVE_FILE_NAME, FileMode.Open);
             print(Application.persistentDataPath);
-            loadedLevels = (SavedLevels)bf.Deserialize(file);
-            file.Close();
-            loadedLevels.Upgrade(SAVE_FILE_VERSION, Animals);
+            try {
+                loadedLevels = (SavedLevels)bf.Deserialize(file);
+                loadedLevels.Upgrade(SAVE_FILE_VERSION, Animals);
+            }
+            catch (SerializationException) {
+                // A corrupt or refused save falls back to a fresh one below.
+            }
+            finally {
+                file.Close();
+            }
 
         }
         if (loadedLevels == null)

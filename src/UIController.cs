@@ -213,7 +213,7 @@ public class UIController : MonoBehaviour
 	IEnumerator CloseSettingsAfterDelay(float delay)
 	{
 		yield return new WaitForSeconds(delay);
-		settingsAlert.Hide();
+		CloseSettingsButtonPressed();
 	}
 	
 	/// <summary>

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using UnityEngine.Video;
 using Xunit;
 
 public class GameTests : Playing
@@ -68,6 +69,8 @@ public class GameTests : Playing
         Start(95, -1, -1);
         Do("press Panda(Clone) 0", "wait 1");
         var elephant = Level;
+        // A video that ends after the slide-off does not start it again.
+        elephant.mediPlayer.clip = new VideoClip("ElephantVideo", 3.5);
         int fillIns = 0;
         elephant.AutoCompleteDidStartDelegate += () => fillIns++;
         Miss();
@@ -87,7 +90,9 @@ public class GameTests : Playing
         Assert.Equal("Elephant", sound.clip.name);
         Do("wait 2.3");
         Assert.True(elephant.transform.position.x < -1);
-        Do("wait 1.5");
+        Do("wait 1.2");
+        Assert.Equal(-8f, elephant.transform.position.x, 2);
+        Do("wait 0.3");
         Assert.Equal("Giraffe(Clone)", Level.gameObject.name);
 
         // The last level, played without a miss, goes to level select.
@@ -254,7 +259,7 @@ public class GameTests : Playing
     }
 
     [Fact]
-    public void AnOlderSaveIsUpgradedKeepingItsScores_ASaveOfAnotherTypeIsRefused()
+    public void AnOlderSaveIsUpgradedKeepingItsScores_ASaveOfAnotherTypeIsReplacedByAFreshOne()
     {
         Reset();
         Write(new SavedLevels { version = 1, LevelScores = { new SavedLevel(70, SavedLevels.LevelSet.LEVEL_SET_1) } });
@@ -262,13 +267,9 @@ public class GameTests : Playing
         Assert.Equal(new[] { 70f, -1f, -1f }, game.Levels.LevelScores.Select(level => level.score));
 
         Write(new List<string> { "not a save" });
-        var errors = new StringWriter();
-        var standardError = System.Console.Error;
-        System.Console.SetError(errors);
-        try { Start(); }
-        finally { System.Console.SetError(standardError); }
-        Assert.Contains("Unexpected type in save file", errors.ToString());
-        Assert.Null(game.Levels);
+        Start();
+        Assert.Equal(new[] { -1f, -1f, -1f }, Saved().LevelScores.Select(level => level.score));
+        Assert.True(game.ui.introduction.Intro1Button.gameObject.activeSelf);
     }
 
     [Fact]

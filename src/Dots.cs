@@ -99,20 +99,20 @@ public class Dots : MonoBehaviour {
 
         // Called without a null check, so it must be assigned before the level reaches 85%.
         AutoCompleteDidStartDelegate();
-        float count = 0; 
+        float delay = 0; 
 		for (int i = 0; i < total; i++) {
 			Dot dot = dots[i].GetComponent<Dot>();
 			if (!dot.IsShowing) {
                 // Hidden dots appear 0.05 s apart. Example: 3 hidden dots show at 0, 0.05 and 0.1
                 // s, and the sound and animation start at 0.15 + 0.2 = 0.35 s.
-                StartCoroutine(ShowAfterDelay(dot, count, true));
-                count += 0.05f;
+                StartCoroutine(ShowAfterDelay(dot, delay, true));
+                delay += 0.05f;
             }
 
 			// Scheduled at the last index, so the delay already covers every staggered show.
 			if (i == total - 1) {
-				StartCoroutine(PlayAnimationAfterDelay(count + (WAIT_TO_ADVANCE)));
-				StartCoroutine(PlaySoundAfterDelay(count + (WAIT_TO_ADVANCE)));
+				StartCoroutine(PlayAnimationAfterDelay(delay + (WAIT_TO_ADVANCE)));
+				StartCoroutine(PlaySoundAfterDelay(delay + (WAIT_TO_ADVANCE)));
             }
 		}
 	}

@@ -39,9 +39,9 @@ public class LevelsController : MonoBehaviour
             int index = i;
             button.onClick.AddListener(() => { onButtonClick(index); });
 
-            Panda p1 = item.GetComponent<Panda>();
-            p1.HideAll();
-            pandas.Add(p1);
+            Panda panda = item.GetComponent<Panda>();
+            panda.HideAll();
+            pandas.Add(panda);
         }
         this.levels = levels;
         

@@ -12,8 +12,8 @@ public class Pointer : MonoBehaviour
     /// <summary>
     /// Both external flags and the internal per-tap flag must be true for the collider to be on.
     /// </summary>
-    private bool _externalEnabled1 = true;
-    private bool _externalEnabled2 = true;
+    private bool _pointerEnabled = true;
+    private bool _pointerEnabledByDevice = true;
     /// <summary>
     /// Parked far off-screen between taps so the trigger overlaps nothing.
     /// </summary>
@@ -32,8 +32,8 @@ public class Pointer : MonoBehaviour
     /// These setters change only the flags. The collider picks them up on the next enableCollide
     /// call, which is the next tap.
     /// </summary>
-    public bool PointerEnabled { get => _externalEnabled1; set => _externalEnabled1 = value; }
-    public bool PointerEnabledByDevice { get => _externalEnabled2; set => _externalEnabled2 = value; }
+    public bool PointerEnabled { get => _pointerEnabled; set => _pointerEnabled = value; }
+    public bool PointerEnabledByDevice { get => _pointerEnabledByDevice; set => _pointerEnabledByDevice = value; }
 
     // Use this for initialization
     void Start()
@@ -71,7 +71,7 @@ public class Pointer : MonoBehaviour
         _internalEnabled = enabled;
         if(collider != null)
         {
-            collider.enabled = _internalEnabled &&  _externalEnabled1 && _externalEnabled2;
+            collider.enabled = _internalEnabled &&  _pointerEnabled && _pointerEnabledByDevice;
         }
     }
     void handleTouch(float x, float y)

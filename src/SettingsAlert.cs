@@ -36,7 +36,7 @@ public class SettingsAlert : MonoBehaviour {
 		if (LinkButton != null) {
 			LinkButton.onClick.AddListener(() =>
 			{
-				onLinkButtonButtonClick();
+				onLinkButtonClick();
 			});
 		}
 		
@@ -96,7 +96,7 @@ public class SettingsAlert : MonoBehaviour {
 		}
 	}
 	
-	private void onLinkButtonButtonClick() {
+	private void onLinkButtonClick() {
 		Application.OpenURL(LinkURL);
 	}
 	

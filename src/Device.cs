@@ -39,8 +39,7 @@ public class Device : MonoBehaviour {
         pandaDots = gameObject.transform.Find("Device").GetComponentsInChildren<DeviceDot>();	
         // Arrays are covariant, so shuffling them as object[] reorders pandaDots itself. That
         // order decides which dots fall first.
-        object[] items = pandaDots;
-        reshuffle(items);
+        reshuffle(pandaDots);
 
         rotateAnimation = this.gameObject.GetComponent<Animator>();
         wiggleAnimation = gameObject.transform.Find("Device").GetComponent<Animator>();
@@ -95,8 +94,7 @@ public class Device : MonoBehaviour {
 	
 	public void Reset () {
 		this.Life = MAX_LIFE;
-		object[] items = pandaDots;
-		reshuffle(items);
+		reshuffle(pandaDots);
 	}
 	
 	private void updateLife () {

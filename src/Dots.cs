@@ -255,7 +255,7 @@ public class Dots : MonoBehaviour {
 
                 // Each dot still showing adds 1/60 s. Example: a 1 s delay with 30 dots showing
                 // hides the last one at 1.5 s, and Reset runs at that same time.
-                float delay = initalDelay + ((float)dotCount / 60f);
+                float delay = initalDelay + (dotCount / 60f);
                 StartCoroutine(ShowAfterDelay(dot, delay, false));
 
                 if (i == total - 1)
@@ -283,7 +283,7 @@ public class Dots : MonoBehaviour {
 
     public float GetLife () {
         // Percentage of misses left. Example: MaxMisses 10 and NumMisses 3 gives 70.
-        return (((float)this.MaxMisses - (float)this.NumMisses) / (float)this.MaxMisses) * 100f;
+        return (((float)this.MaxMisses - this.NumMisses) / this.MaxMisses) * 100f;
     }
 
     void OnDestroy()

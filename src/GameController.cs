@@ -151,13 +151,11 @@ public class GameController : MonoBehaviour
         currentIndex = index;
         currentAnimal = Instantiate(Animals[index]);
         currentAnimal.transform.SetParent(gameObject.transform);
-        Dots _currentAnimalDots = currentAnimal.GetComponent<Dots>();
-        _currentAnimalDots.AutoCompleteDidStartDelegate += AutoCompleteDidStart;
-        _currentAnimalDots.DidCompleteDelegate += DotsDidComplete;
-        _currentAnimalDots.DidFailDelegate += DotsDidFail;
-
         currentAnimalDots = currentAnimal.GetComponent<Dots>();
-        var levelSet = Levels.levelSet;
+        currentAnimalDots.AutoCompleteDidStartDelegate += AutoCompleteDidStart;
+        currentAnimalDots.DidCompleteDelegate += DotsDidComplete;
+        currentAnimalDots.DidFailDelegate += DotsDidFail;
+
         currentAnimalDots.HideAllDots();
         ui.hud.Reset();
         ui.hud.SetRotation(currentAnimalDots.requiredOrientation);
@@ -343,8 +341,7 @@ public class SavedLevels
     }
     public void Upgrade(int newVersionNumber, GameObject [] animals)
     {
-        var currentVersionNumber = version;
-        if(newVersionNumber != currentVersionNumber)
+        if(newVersionNumber != version)
         {
             List<SavedLevel> newList = new List<SavedLevel>();
             for (var i = 0; i < animals.Length; i++)

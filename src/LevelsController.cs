@@ -67,14 +67,14 @@ public class LevelsController : MonoBehaviour
                 var level_score = level.score;
                 panda.transform.localScale = new Vector3(1, 1, 1);
                 // A score of 100 is full life, meaning no misses; -1 means never played.
-                panda.ShowTong = level_score == 100;
+                panda.ShowTong = level_score == Panda.MAX_LIFE;
                 panda.Enabled = level_score != -1;
                 panda.Locked = false;
                 // Unplayed levels animate to a full panda, so only played levels show partial
                 // progress.
                 if (level_score == -1)
                 {
-                    level_score = 100;
+                    level_score = Panda.MAX_LIFE;
                 }
                 panda.AnimateShow(level_score);
             }

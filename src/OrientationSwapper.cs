@@ -33,11 +33,11 @@ public class OrientationSwapper : MonoBehaviour
         {
             for (var i = 0; i < portrateObjects.Length; i++)
             {
-                portrateObjects[i].gameObject.SetActive(isPortate);
+                portrateObjects[i].SetActive(isPortate);
             }
             for (var i = 0; i < landscapeObjects.Length; i++)
             {
-                landscapeObjects[i].gameObject.SetActive(!isPortate);
+                landscapeObjects[i].SetActive(!isPortate);
             }
             _currentOrientationIsPortate = isPortate;
         }

@@ -30,8 +30,7 @@ public class SaveImage : MonoBehaviour {
 	}
 
 	IEnumerator RenderPanda(int index) {
-		float i = scores[index];
-		panda.Life = i;
+		panda.Life = scores[index];
 		// The half-second wait lets the panda show its new Life. ReadPixels must come after end of
 		// frame, once the screen is fully drawn.
 		yield return new WaitForSeconds(0.5f);

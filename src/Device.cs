@@ -16,7 +16,7 @@ public class Device : MonoBehaviour {
     private bool preventOrientationWarning = false;
     private DeviceOrientation curentOrientation = DeviceOrientation.Portrait;
 
-    private DeviceDot[] pandaDots;
+    private DeviceDot[] lifeDots;
     private Animator wiggleAnimation;
     private Animator rotateAnimation;
     
@@ -36,10 +36,10 @@ public class Device : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-        pandaDots = gameObject.transform.Find("Device").GetComponentsInChildren<DeviceDot>();	
-        // Arrays are covariant, so shuffling them as object[] reorders pandaDots itself. That
+        lifeDots = gameObject.transform.Find("Device").GetComponentsInChildren<DeviceDot>();	
+        // Arrays are covariant, so shuffling them as object[] reorders lifeDots itself. That
         // order decides which dots fall first.
-        reshuffle(pandaDots);
+        reshuffle(lifeDots);
 
         rotateAnimation = this.gameObject.GetComponent<Animator>();
         wiggleAnimation = gameObject.transform.Find("Device").GetComponent<Animator>();
@@ -94,19 +94,19 @@ public class Device : MonoBehaviour {
 	
 	public void Reset () {
 		this.Life = MAX_LIFE;
-		reshuffle(pandaDots);
+		reshuffle(lifeDots);
 	}
 	
 	private void updateLife () {
-		if (pandaDots != null) {
-			int totalDots = pandaDots.Length;
+		if (lifeDots != null) {
+			int totalDots = lifeDots.Length;
 			// Example: life 50 with 20 dots keeps the first 10 and drops the other 10. RoundToInt
 			// sends .5 to the even number.
 			int dotsToShow = Mathf.RoundToInt((_life / MAX_LIFE) * totalDots);
 
 			for (int i = 0; i < totalDots; i++) {
 				var show = i < dotsToShow;
-				var dot = pandaDots[i];
+				var dot = lifeDots[i];
 				
 				if (show) {
 					dot.Show();	
@@ -138,9 +138,9 @@ public class Device : MonoBehaviour {
             // through Hide instead.
             this._life = 0;
         }
-        if (pandaDots != null) {
-            for (int i = 0; i < pandaDots.Length; i++) {
-                pandaDots[i].Hide(doAnimate);
+        if (lifeDots != null) {
+            for (int i = 0; i < lifeDots.Length; i++) {
+                lifeDots[i].Hide(doAnimate);
             }
         }
     }
